@@ -49,7 +49,7 @@ public class BouleComputerThrowScript : MonoBehaviour {
 
 		oldx=20;
 
-		level=CochonetScript.level/100;
+		level=CochonetScript.level/100f;
 		player2name=iPhoneSettings.model;
 
 		applauselow = (AudioClip)Resources.Load("applauselow");

@@ -497,8 +497,7 @@ public class CochonetScript : MonoBehaviour
        for (int i = 1; i <= BouleComputerThrowScript.n; i++) {
            joueur = GameObject.Find("boule_computer" + i);
            
-       // Uses x -64 here but -65 for player boules and in newRound.
-       if(joueur.transform.position.z >=  -12f && joueur.transform.position.z <= 12f && joueur.transform.position.x >= -64f)
+       if(joueur.transform.position.z >=  -12f && joueur.transform.position.z <= 12f && joueur.transform.position.x >= -65f)
        {
            distance = Vector3.Distance(joueur.transform.position, cochonet.transform.position);
            dlist.Add(distance);

@@ -613,6 +613,7 @@ public class MenuScript : MonoBehaviour {
     }
 
     private bool register(){
+    	StartCoroutine(registerCoroutine());
     	return true; 
     }
     
