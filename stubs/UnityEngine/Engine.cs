@@ -80,6 +80,9 @@ namespace UnityEngine {
 			Settle();
 		}
 
+		// Makes Random.Range repeat the same draws.
+		public static void Seed(int seed) { Random.generator = new System.Random(seed); }
+
 		// The device's location service gets a position and is enabled.
 		public static void SetLocation(float latitude, float longitude) {
 			Input.location.enabled = true;
