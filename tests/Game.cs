@@ -23,6 +23,8 @@ static class Game {
 		MenuScript.store = -1;
 		BouleComputerThrowScript.step = 0;
 		BouleJoueurThrowScript.step = 0;
+		BouleComputerThrowScript.n = 0;
+		BouleJoueurThrowScript.n = 0;
 		Program.Start();
 	}
 

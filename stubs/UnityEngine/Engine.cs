@@ -14,6 +14,7 @@ namespace UnityEngine {
 		internal static List<KeyValuePair<Object, float>> destroyAt = new List<KeyValuePair<Object, float>>();
 		private static Dictionary<string, Action> scenes = new Dictionary<string, Action>();
 		private static string nextScene;
+		private static bool built;
 		private static List<Routine> routines = new List<Routine>();
 		private static Dictionary<string, Type> types = new Dictionary<string, Type>();
 
@@ -46,7 +47,7 @@ namespace UnityEngine {
 			for (int i = 0; i < 500; i++) {
 				string before = screen;
 				Frame();
-				if (i >= 1 && tap == null && slides.Count == 0 && touches.Count == 0 && nextScene == null && screen == before) return;
+				if (i >= 1 && tap == null && slides.Count == 0 && touches.Count == 0 && !built && screen == before) return;
 			}
 		}
 
@@ -90,6 +91,7 @@ namespace UnityEngine {
 		}
 
 		public static void Frame() {
+			built = false;
 			Time.frameCount++;
 			Time.time = Time.frameCount * step;
 			Input.touches = touches.Count > 0 ? new Touch[] { touches.Dequeue() } : new Touch[0];
@@ -131,6 +133,7 @@ namespace UnityEngine {
 				string name = nextScene;
 				Clear();
 				scenes[name]();
+				built = true;
 			}
 		}
 
