@@ -47,7 +47,7 @@ namespace UnityEngine {
 			for (int i = 0; i < 500; i++) {
 				string before = screen;
 				Frame();
-				if (i >= 1 && tap == null && slides.Count == 0 && touches.Count == 0 && !built && screen == before) return;
+				if (i >= 1 && touches.Count == 0 && !built && screen == before) return;
 			}
 		}
 
