@@ -57,12 +57,15 @@ static class Game {
 	public static CochonetScript Cochonet { get { return (CochonetScript)GameObject.Find("match").GetComponent("CochonetScript"); } }
 
 	// Reads or sets a private field of CochonetScript, static or of the match's instance.
+	static FieldInfo Field(string field) {
+		return typeof(CochonetScript).GetField(field, BindingFlags.NonPublic | BindingFlags.Static | BindingFlags.Instance);
+	}
 	public static object Get(string field) {
-		FieldInfo f = typeof(CochonetScript).GetField(field, BindingFlags.NonPublic | BindingFlags.Static | BindingFlags.Instance);
+		FieldInfo f = Field(field);
 		return f.GetValue(f.IsStatic ? null : Cochonet);
 	}
 	public static void Set(string field, object value) {
-		FieldInfo f = typeof(CochonetScript).GetField(field, BindingFlags.NonPublic | BindingFlags.Static | BindingFlags.Instance);
+		FieldInfo f = Field(field);
 		f.SetValue(f.IsStatic ? null : Cochonet, value);
 	}
 	public static object Call(string method) {
