@@ -137,7 +137,7 @@ public class BouleComputerThrowScript : MonoBehaviour {
 					boule=GameObject.Find("boule_computer"+i);
 					
 				if (boule!=null)
-					if (Mathf.Round(boule.rigidbody.position.z-tz)<0.5f){
+					if (Mathf.Round(Mathf.Abs(boule.rigidbody.position.z-tz))<0.5f){
 
 						if (tz>0) {
 							tz=tz-4;
@@ -150,7 +150,7 @@ public class BouleComputerThrowScript : MonoBehaviour {
 					boule=GameObject.Find("boule_joueur"+i);
 					
 					if (boule!=null)
-					if (Mathf.Round(boule.rigidbody.position.z-tz)<0.5f){
+					if (Mathf.Round(Mathf.Abs(boule.rigidbody.position.z-tz))<0.5f){
 
 						if (tz>0) {
 							tz=tz-4;

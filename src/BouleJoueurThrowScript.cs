@@ -77,7 +77,7 @@ public class BouleJoueurThrowScript : MonoBehaviour {
 	}
 
 	
-	void FixedUpdate ()
+	void LateUpdate ()
 	{	
 		if (step==2) {
 

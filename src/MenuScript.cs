@@ -545,7 +545,7 @@ public class MenuScript : MonoBehaviour {
         // Stopped as soon as one fix is read, to spare the battery.
         Input.location.Stop();
 
-        WWW www = new WWW("https://maps.googleapis.com/maps/api/geocode/xml?sensor=true&latlng=" + latitude + "," + longitude + "&sensor=true");
+        WWW www = new WWW("https://maps.googleapis.com/maps/api/geocode/xml?sensor=true&latlng=" + latitude.ToString(System.Globalization.CultureInfo.InvariantCulture) + "," + longitude.ToString(System.Globalization.CultureInfo.InvariantCulture) + "&sensor=true");
         yield return www;
 
         // On a network error or a status other than "OK", store keeps its previous value and
@@ -592,7 +592,7 @@ public class MenuScript : MonoBehaviour {
 		    break;
 	    case "CA":
 		case "JP":
-		case "UK":
+		case "GB":
 		case "NZ":
 		case "MX":
 		case "ES":

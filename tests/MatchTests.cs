@@ -161,12 +161,34 @@ public class MatchTests {
 		return sum / throws;
 	}
 
+	// The z that the computer's next boule starts from, which is where it aims.
+	static float Aim() {
+		BouleComputerThrowScript.step = 1;
+		Game.Until(() => BouleComputerThrowScript.step == 3);
+		float z = GameObject.Find("boule_computer" + BouleComputerThrowScript.n).transform.position.z;
+		Game.Until(() => BouleComputerThrowScript.step == 0);
+		Object.Destroy(GameObject.Find("boule_computer" + BouleComputerThrowScript.n));
+		BouleComputerThrowScript.n = 1;
+		return z;
+	}
+
 	[Fact]
 	public void ComputerBoulesLandNearTheJackCloserAtAHigherLevel() {
 		float low = Spread(10, 10);
 		float high = Spread(90, 10);
 		Assert.True(high < low && high < 4, "level 10: " + low + ", level 90: " + high);
 		Assert.Contains("sound: applausehi 0.7", Game.output.ToString());
+		// The aim moves 4 aside only for a ball on its line, on either side of it.
+		GameObject.Find("cochonet").transform.position = new Vector3(-45, -11, 0);
+		GameObject far = Game.Ball("boule_computer1", -30, -8);
+		BouleComputerThrowScript.n = 1;
+		Assert.Equal(0, Aim());
+		far.name = "boule_joueur1";
+		BouleJoueurThrowScript.n = 1;
+		Game.Ball("boule_computer1", -30, 0.2f);
+		Assert.Equal(4, Aim());
+		Object.Destroy(far);
+		Object.Destroy(GameObject.Find("boule_computer1"));
 		// Sometimes it shoots at a player ball near the jack.
 		Game.Ball("boule_joueur1", -43, 0);
 		BouleJoueurThrowScript.n = 1;

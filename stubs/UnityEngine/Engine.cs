@@ -100,13 +100,13 @@ namespace UnityEngine {
 				b.started = true;
 				Send(b, "Start");
 			}
-			foreach (MonoBehaviour b in Behaviours(true)) Send(b, "FixedUpdate");
 			Rigidbody.Step(step);
 			foreach (MonoBehaviour b in Behaviours(true)) Send(b, "Update");
 			foreach (Routine r in routines.ToArray()) {
 				if (!r.owner.alive) routines.Remove(r);
 				else if (Time.frameCount >= r.frame && Time.time >= r.time - step / 2) Resume(r);
 			}
+			foreach (MonoBehaviour b in Behaviours(true)) Send(b, "LateUpdate");
 			foreach (KeyValuePair<Object, float> d in destroyAt.ToArray()) {
 				if (Time.time >= d.Value - step / 2) {
 					destroyAt.Remove(d);
