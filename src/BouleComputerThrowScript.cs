@@ -17,7 +17,7 @@ public class BouleComputerThrowScript : MonoBehaviour {
 	private float by;
 	private float ex;
 	private float ey;
-	private float rotz;
+	private float rotx;
 	public static int n=0;
 	private GUISkin mySkin;
 	private bool outside;
@@ -78,11 +78,11 @@ public class BouleComputerThrowScript : MonoBehaviour {
 			BouleComputerThrowScript.step=0;
 			outside=false;
 			CochonetScript.mstep=5;
-			// Undoes every camera tilt summed in rotz during the flight, so the view returns to
+			// Undoes every camera tilt summed in rotx during the flight, so the view returns to
 			// its starting angle.
-			GameObject.FindWithTag("MainCamera").transform.Rotate(-rotz,0,0);
+			GameObject.FindWithTag("MainCamera").transform.Rotate(-rotx,0,0);
 			GameObject.FindWithTag("MainCamera").transform.position=new Vector3(30,10,0);
-			rotz=0;
+			rotx=0;
 			oldx=20;
 
 			float d=Vector3.Distance(go.transform.position,GameObject.Find("cochonet").transform.position);
@@ -102,24 +102,24 @@ public class BouleComputerThrowScript : MonoBehaviour {
 			// The first check is guarded by the null test; the bare calls that follow use go
 			// directly.
 			if (go!=null)
-			if ((go).transform.position.y<-10 && lift) {
+			if (go.transform.position.y<-10 && lift) {
 				
 				// Applies the sideways lift force once, scaled by forward speed, after the ball
 				// drops below y -10.
-				go.rigidbody.AddForce(0,0,-tzforce*(go).rigidbody.velocity.x*3);
+				go.rigidbody.AddForce(0,0,-tzforce*go.rigidbody.velocity.x*3);
 				lift=false;
 			}
 			if (go!=null)
-			if ((go).transform.position.x-oldx!=0) {
+			if (go.transform.position.x-oldx!=0) {
 					GameObject.FindWithTag("MainCamera").transform.position=new Vector3((float)(35+((go.transform.position.x-20)*0.8)),10,0);
 					// Tilts the camera by a fifth of the x movement; for example, moving from x 20
 					// to x 15 tilts it by 1 degree.
-					GameObject.FindWithTag("MainCamera").transform.Rotate((oldx-(go).transform.position.x)/5,0,0);
-					rotz+=((oldx-(go).transform.position.x)/5);
+					GameObject.FindWithTag("MainCamera").transform.Rotate((oldx-go.transform.position.x)/5,0,0);
+					rotx+=((oldx-go.transform.position.x)/5);
 				
 			}
-			oldx=(go).transform.position.x;
-			if (go!=null && go.transform.position.z<-12 || (go).transform.position.z>12 || (go).transform.position.x<-67) {
+			oldx=go.transform.position.x;
+			if (go!=null && go.transform.position.z<-12 || go.transform.position.z>12 || go.transform.position.x<-67) {
 				outside=true;
 			}
 
@@ -192,9 +192,8 @@ public class BouleComputerThrowScript : MonoBehaviour {
 					// computer aim straight at it and knock it away, with no lift.
 					if (d<5 && UnityEngine.Random.Range(0,4)==2) {
 						playOnce(pointeoutire,0.7f);
-						tz=GameObject.Find("boule_joueur"+i).rigidbody.position.z;
-						throwForceX=(float)(5+(GameObject.Find("boule_joueur"+i).rigidbody.position.x-20)*0.63);
-						throwForceZ=0;
+						tz=boule.rigidbody.position.z;
+						throwForceX=(float)(5+(boule.rigidbody.position.x-20)*0.63);
 						throwForceZ=(float) (UnityEngine.Random.Range(-2.5f,2.5f)*(1.1-level));
 						throwForceX+=(float) (UnityEngine.Random.Range(-4f,4f)*(1.1-level));
 
