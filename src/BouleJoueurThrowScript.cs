@@ -108,27 +108,27 @@ public class BouleJoueurThrowScript : MonoBehaviour {
 				// Takes the sideways aim from the swipe's midpoint; a tap with no Moved events
 				// falls back to the end point.
 				int c=bxarray.Count/2;
-				float axarray;
-				float ayarray;
+				float aimx;
+				float aimy;
 
 				if (bxarray.Count>0) {
-				axarray=(float)bxarray[c];
-				ayarray=(float)byarray[c];
+				aimx=(float)bxarray[c];
+				aimy=(float)byarray[c];
 				} else {
-					axarray=ex;
-					ayarray=ey;
+					aimx=ex;
+					aimy=ey;
 				}
 
-				float axdif=ayarray-by;
+				float dragy=aimy-by;
 				// A downward swipe is treated as zero, so the throw always goes forward with at
 				// least the +2 term.
-				if (axdif<0) {
-					axdif=0;
+				if (dragy<0) {
+					dragy=0;
 				}
-				throwForceZ=(axarray-bx)/(Screen.width/30);
+				throwForceZ=(aimx-bx)/(Screen.width/30);
 				// Quicker swipes give more force: the duration is halved and 0.1 is added, so even
 				// an instant swipe does not divide by zero.
-				throwForceX=(float)(-(axdif+2)/(((et-bt)/2+0.1)*hratio));
+				throwForceX=(float)(-(dragy+2)/(((et-bt)/2+0.1)*hratio));
 				// bx is stored as a screen fraction; createBoule turns it back into a starting z
 				// between -10 and 10.
 				bx=bx/Screen.width;
@@ -150,7 +150,7 @@ public class BouleJoueurThrowScript : MonoBehaviour {
 	void Update ()
 	{	
 		GameObject go=GameObject.Find("boule_joueur"+n);
-		if (step==3 && go!=null && ((go).rigidbody.IsSleeping())) {
+		if (step==3 && go!=null && go.rigidbody.IsSleeping()) {
 			SoundScript.stop();
 			BouleJoueurThrowScript.step=0;
 			outside=false;
@@ -172,17 +172,17 @@ public class BouleJoueurThrowScript : MonoBehaviour {
 
 		}
 		if (step==3) {
-			if (go!=null && go.transform.position.z<-12 || (go).transform.position.z>12 || (go).transform.position.x<-67) {
+			if (go!=null && go.transform.position.z<-12 || go.transform.position.z>12 || go.transform.position.x<-67) {
 				outside=true;
 			}
 			if (go!=null) {
 				// The curve on the swipe's second half decides the lift: the midpoint x minus the
 				// end x sets the sideways force.
-				if ((go).transform.position.y<-10 && lift) {
+				if (go.transform.position.y<-10 && lift) {
 					if (bxarray.Count>0) {
-						float ex=(float)bxarray[bxarray.Count-1];
-						float bx=(float)bxarray[(int)(bxarray.Count*0.5f)];
-						go.rigidbody.AddForce(0,0,(bx-ex)*(go).rigidbody.velocity.x*0.3f);
+						float lastx=(float)bxarray[bxarray.Count-1];
+						float midx=(float)bxarray[(int)(bxarray.Count*0.5f)];
+						go.rigidbody.AddForce(0,0,(midx-lastx)*go.rigidbody.velocity.x*0.3f);
 					}
 					lift=false;
 				}
@@ -190,14 +190,14 @@ public class BouleJoueurThrowScript : MonoBehaviour {
 			}
 			// Unlike the stop branch, this has no null check and needs the ball to exist while
 			// step is 3.
-			if (Mathf.Abs((go).transform.position.x-oldx)!=0) {
+			if (Mathf.Abs(go.transform.position.x-oldx)!=0) {
 				GameObject.FindWithTag("MainCamera").transform.position=new Vector3((float)(35+((go.transform.position.x-20)*0.8)),10,0);
-				GameObject.FindWithTag("MainCamera").transform.Rotate((oldx-(go).transform.position.x)/5,0,0);
-				rotx+=((oldx-(go).transform.position.x)/5);
+				GameObject.FindWithTag("MainCamera").transform.Rotate((oldx-go.transform.position.x)/5,0,0);
+				rotx+=((oldx-go.transform.position.x)/5);
 
 			}
 
-			oldx=(go).transform.position.x;
+			oldx=go.transform.position.x;
 		}
 
 		
