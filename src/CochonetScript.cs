@@ -151,28 +151,28 @@ public class CochonetScript : MonoBehaviour
                       // samples it reads index 0.
                       int position = bxarray.Count/4;
                     
-                      float resx;
+                      float aimx;
                       if(bxarray.Count > 0)
                       {
-                              resx = (float)bxarray[position];
+                              aimx = (float)bxarray[position];
                       }
                       else
                       {
-                              resx = bx;
+                              aimx = bx;
                       }
-                      float keyfl= ey-by;
-                      if(keyfl < 0)
+                      float dragy= ey-by;
+                      if(dragy < 0)
                       {
-                         keyfl = 0;
+                         dragy = 0;
                       }
                       // Screen.width / 30 is integer division. At a width of 960 the divisor is
                       // 32, so a 64 pixel sideways drag gives a Z force of 2.
-                      throwForceZ = (resx-bx) / (Screen.width / 30);
+                      throwForceZ = (aimx-bx) / (Screen.width / 30);
                       // A longer upward drag or a faster swipe throws harder, and a downward drag
                       // counts as zero. For example, 300 px in 0.4 s with hratio 30 gives
                       // -(302)/(0.5*30) ≈ -20.1. The +0.1 keeps a zero-length swipe from dividing
                       // by zero.
-                      throwForceX = (float)(-(keyfl+2)/((et - bt + 0.1) * hratio));
+                      throwForceX = (float)(-(dragy+2)/((et - bt + 0.1) * hratio));
                       // Normalises the start x to 0..1, which is what createBoule expects.
                       bx = bx / Screen.width;
                       createBoule();
@@ -311,9 +311,9 @@ public class CochonetScript : MonoBehaviour
                       // current x speed, and lift being cleared keeps it from repeating.
                       if(bxarray.Count > 0)
                       {
-                              float bx1 = (float)bxarray[bxarray.Count-1];
-                              float bx2 = (float)bxarray[(int)(bxarray.Count*0.5)];
-                              cochonet.rigidbody.AddForce(0.0f, 0f, (bx2 - bx1) * cochonet.rigidbody.velocity.x / 4.0f);
+                              float lastx = (float)bxarray[bxarray.Count-1];
+                              float midx = (float)bxarray[(int)(bxarray.Count*0.5)];
+                              cochonet.rigidbody.AddForce(0.0f, 0f, (midx - lastx) * cochonet.rigidbody.velocity.x / 4.0f);
                       }
                       lift = false;
                   }
@@ -487,29 +487,29 @@ public class CochonetScript : MonoBehaviour
    /// counts, the side with more boules left throws, and a tie there goes to the computer.
    /// </summary>
    int findCloser() {
-       int sco = 0;
+       int next = 0;
            
        ArrayList dlist = new ArrayList();
 
        float distance;
-       GameObject joueur;
+       GameObject boule;
 
        for (int i = 1; i <= BouleComputerThrowScript.n; i++) {
-           joueur = GameObject.Find("boule_computer" + i);
+           boule = GameObject.Find("boule_computer" + i);
            
-       if(joueur.transform.position.z >=  -12f && joueur.transform.position.z <= 12f && joueur.transform.position.x >= -65f)
+       if(boule.transform.position.z >=  -12f && boule.transform.position.z <= 12f && boule.transform.position.x >= -65f)
        {
-           distance = Vector3.Distance(joueur.transform.position, cochonet.transform.position);
+           distance = Vector3.Distance(boule.transform.position, cochonet.transform.position);
            dlist.Add(distance);
            }
        }
    
        for (int i = 1; i <= BouleJoueurThrowScript.n; i++) {
-           joueur = GameObject.Find("boule_joueur" + i);
-       if(joueur.transform.position.z >=  -12f && joueur.transform.position.z <= 12f && joueur.transform.position.x >= -65f)
+           boule = GameObject.Find("boule_joueur" + i);
+       if(boule.transform.position.z >=  -12f && boule.transform.position.z <= 12f && boule.transform.position.x >= -65f)
        {
 
-           distance = Vector3.Distance(joueur.transform.position, cochonet.transform.position);
+           distance = Vector3.Distance(boule.transform.position, cochonet.transform.position);
            dlist.Add(distance);
      }
        }
@@ -520,43 +520,42 @@ public class CochonetScript : MonoBehaviour
        }
        
        for (int i = 1; i <= BouleComputerThrowScript.n; i++) {
-           joueur = GameObject.Find("boule_computer" + i);
-           distance = Vector3.Distance(joueur.transform.position, cochonet.transform.position);
+           boule = GameObject.Find("boule_computer" + i);
+           distance = Vector3.Distance(boule.transform.position, cochonet.transform.position);
            if (distance == min) {
-               sco = 2;
+               next = 2;
                leader = 2;
            }
        }
 
        for (int i = 1; i <= BouleJoueurThrowScript.n; i++) {
-           joueur = GameObject.Find("boule_joueur"+i);
-           distance = Vector3.Distance(joueur.transform.position, cochonet.transform.position);
+           boule = GameObject.Find("boule_joueur"+i);
            
-       if(joueur.transform.position.z >=  -12f && joueur.transform.position.z <= 12f && joueur.transform.position.x >= -65f)
+       if(boule.transform.position.z >=  -12f && boule.transform.position.z <= 12f && boule.transform.position.x >= -65f)
        {
 
-           distance = Vector3.Distance(joueur.transform.position, cochonet.transform.position);
+           distance = Vector3.Distance(boule.transform.position, cochonet.transform.position);
                  
            if (distance == min)
            {
-               sco = 1;
+               next = 1;
                leader = 1;
            }
         }
        }
 
-       if(sco == 0)
+       if(next == 0)
        {
            leader = 0;
            if(pshoot > cshoot)
            {
-                   sco =2;
+                   next =2;
            }
            else{
-                   sco = 1;
+                   next = 1;
            }
        } 
-       return sco;
+       return next;
    }
 
    /// <summary>
@@ -570,39 +569,39 @@ public class CochonetScript : MonoBehaviour
            
        pturn = !pturn;
        myTime = Time.time;
-       GameObject joueur;
-       ArrayList plist = new ArrayList();
-       ArrayList clist = new ArrayList();
+       GameObject boule;
        ArrayList dlist = new ArrayList();
+       ArrayList clist = new ArrayList();
+       ArrayList plist = new ArrayList();
 
        for (int i = 1; i <= BouleComputerThrowScript.n; i++) {
-           joueur = GameObject.Find("boule_computer" + i);
-       if(joueur.transform.position.z >=  -12f && joueur.transform.position.z <= 12f && joueur.transform.position.x >= -65f)
+           boule = GameObject.Find("boule_computer" + i);
+       if(boule.transform.position.z >=  -12f && boule.transform.position.z <= 12f && boule.transform.position.x >= -65f)
        {
 
-                       float distance = Vector3.Distance(joueur.transform.position, cochonet.transform.position);
-           plist.Add(distance);
+                       float distance = Vector3.Distance(boule.transform.position, cochonet.transform.position);
+           dlist.Add(distance);
            clist.Add(distance);
            }
        }
    
        for (int i = 1; i <= BouleJoueurThrowScript.n; i++) {
-           joueur = GameObject.Find("boule_joueur" + i);
-       if(joueur.transform.position.z >=  -12f && joueur.transform.position.z <= 12f && joueur.transform.position.x >= -65f)
+           boule = GameObject.Find("boule_joueur" + i);
+       if(boule.transform.position.z >=  -12f && boule.transform.position.z <= 12f && boule.transform.position.x >= -65f)
        {
-                       float distance = Vector3.Distance(joueur.transform.position, cochonet.transform.position);
-           plist.Add(distance);
+                       float distance = Vector3.Distance(boule.transform.position, cochonet.transform.position);
            dlist.Add(distance);
+           plist.Add(distance);
            }
        }
-       plist.Sort();
        dlist.Sort();
+       plist.Sort();
        clist.Sort();
        bool same = true;
        // Counts the prefix where this side's sorted list matches the combined list. The first
        // mismatch ends the count.
-       for (int i = 0; i < dlist.Count; i++) {
-           if (same && (float) dlist[i] == (float) plist[i]) {
+       for (int i = 0; i < plist.Count; i++) {
+           if (same && (float) plist[i] == (float) dlist[i]) {
                pscore++;
                pwinner = true;
                sc++;             
@@ -613,7 +612,7 @@ public class CochonetScript : MonoBehaviour
        }
        same = true;
        for (int i = 0; i < clist.Count; i++) {
-           if (same && (float) clist[i] == (float) plist[i]) {
+           if (same && (float) clist[i] == (float) dlist[i]) {
                cscore++;
                sc++;
                pwinner = false;
