@@ -54,7 +54,7 @@ public class MenuScript : MonoBehaviour {
 	private bool adenabled;
 	private static bool gcenabled;
 
-	private AudioClip muzik;
+	private AudioClip music;
 
 	public Texture menuscreen;
 	public Texture loadscreen;
@@ -150,7 +150,7 @@ public class MenuScript : MonoBehaviour {
 	
 	private void playAudio(){
 		if(zik){
-			source.clip = muzik;
+			source.clip = music;
 			source.Play();
 		}
 	}
@@ -193,7 +193,7 @@ public class MenuScript : MonoBehaviour {
 		PlayerPrefs.SetInt("rank",rank);
 
 		// musique
-		muzik = (AudioClip)Resources.Load ("musique");
+		music = (AudioClip)Resources.Load ("musique");
 		go  = new GameObject("audio");
 		// The music plays from a separate object so it can outlive this menu for one clip length,
 		// see step 6.
@@ -460,7 +460,7 @@ public class MenuScript : MonoBehaviour {
 
 			// The music object is destroyed one clip length later, so the music keeps playing into
 			// the loading screen.
-			Destroy(go,muzik.length);
+			Destroy(go,music.length);
 			System.GC.Collect();
 
 			
@@ -509,7 +509,6 @@ public class MenuScript : MonoBehaviour {
         {
 
 		    store=2;
-		    store = store;
         	setAds();
         }
     }
@@ -533,7 +532,6 @@ public class MenuScript : MonoBehaviour {
         {
             Input.location.Stop();
 		    store=2;
-		    store = store;
         	setAds();
 
             yield break;
@@ -566,11 +564,11 @@ public class MenuScript : MonoBehaviour {
 
         // Only the first result is read. short_name is overwritten for each component, so it must
         // be read before the "country" type check, which ends the loop on that component.
-        foreach(XmlNode eachAdressComponent in reverseGeocodeResult.GetElementsByTagName("result").Item(0).ChildNodes)
+        foreach(XmlNode eachAddressComponent in reverseGeocodeResult.GetElementsByTagName("result").Item(0).ChildNodes)
         {
-            if (eachAdressComponent.Name == "address_component")
+            if (eachAddressComponent.Name == "address_component")
             {
-                foreach(XmlNode eachAddressAttribute in eachAdressComponent.ChildNodes)
+                foreach(XmlNode eachAddressAttribute in eachAddressComponent.ChildNodes)
                 {
                     if (eachAddressAttribute.Name == "short_name")
                         countryCode = eachAddressAttribute.FirstChild.Value;

@@ -43,11 +43,9 @@ public class SoundScript : MonoBehaviour {
 			}
 			// si la boule de petanque frappe une autre boule de petanque ou le cochonnet
 			if(collision.gameObject.name.StartsWith("boule")){
-				float f = collision.relativeVelocity.magnitude;
-				
 				// Volume follows the impact speed; AudioSource clamps it to 0..1, so hard hits all
 				// play at full volume.
-				source2.volume = f;
+				source2.volume = collision.relativeVelocity.magnitude;
 				source2.PlayOneShot(choc);
 			}
         }
